@@ -193,6 +193,7 @@ public class Clock : MonoBehaviour {
 
 		// Spawn a firework
 		GameObject fX = Instantiate (ClockCompleteAVFX, this.transform.position, Quaternion.identity) as GameObject;
+		fX.GetComponent<Ripple> ().Trigger (this.transform.localScale.x);
 
 	}
 
