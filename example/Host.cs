@@ -36,7 +36,7 @@ public static class Host {
 				} else if (words [0] != "press") {
 					throw new FormatException ();
 				}
-			} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
+			} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException) {
 				Console.WriteLine ("commands: drag <degrees>, press <Method> [argument], wait <seconds>, load <Scene>");
 			}
 			PrintState ();

@@ -246,7 +246,7 @@ namespace UnityEngine {
 				.FirstOrDefault (m => m.Name == name && m.GetParameters ().Length == parameters);
 
 		/// <summary>Calls a method by name, private ones too, as the engine calls Start or a SendMessage receiver.</summary>
-		public static bool Call (object target, string name, params object[] args) {
+		internal static bool Call (object target, string name, params object[] args) {
 			MethodInfo method = Method (target, name, args.Length);
 			method?.Invoke (target, BindingFlags.DoNotWrapExceptions, null, args, null);
 			return method != null;
