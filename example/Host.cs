@@ -31,8 +31,7 @@ public static class Host {
 				} else if (words [0] == "wait") {
 					Wait (float.Parse (words [1], CultureInfo.InvariantCulture));
 				} else if (words [0] == "load") {
-					Load (words [1]);
-					Engine.Step (Frame);
+					Open (words [1]);
 				} else if (words [0] != "press") {
 					throw new FormatException ();
 				}
@@ -54,6 +53,12 @@ public static class Host {
 	/// <summary>Loads a scene: after this its objects are built and awake, and start with the next frame.</summary>
 	public static void Load (string scene) {
 		SceneManager.LoadScene (scene);
+		Engine.Step (Frame);
+	}
+
+	/// <summary>Loads a scene and plays its first frame, where its components start.</summary>
+	public static void Open (string scene) {
+		Load (scene);
 		Engine.Step (Frame);
 	}
 

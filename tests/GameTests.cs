@@ -34,20 +34,15 @@ public class GameTests : IDisposable {
 
 	static float Angle (string name) => Engine.Objects.First (o => o.name == name).transform.localEulerAngles.z;
 
-	static void Open (string scene) {
-		Host.Load (scene);
-		Host.Wait (Host.Frame);
-	}
-
 	static string After (string scene, string button, string argument = null) {
-		Open (scene);
+		Host.Open (scene);
 		Host.Press (button, argument);
 		return Scene;
 	}
 
 	[Fact]
 	public void DraggingTheHandsToEightSolvesAndRecordsTheLevel () {
-		Open ("Level1");
+		Host.Open ("Level1");
 		Host.Wait (1f);
 		Host.Drag (-90f);
 		Assert.True (One<Clock> ().IsComplete);
@@ -61,7 +56,7 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void AHandTurnedOffEightStopsTheSpinAndShowsTheNotCompleteEffect () {
-		Open ("Level1");
+		Host.Open ("Level1");
 		// A level in DevMode is never solved, so its dial stays free after the clock completes.
 		Scenes.Set (One<LevelController> (), "DevMode", true);
 		Host.Drag (-90f);
@@ -75,7 +70,7 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void ResetPutsTheHandsBackAndAClockThatStartsSolvedKeepsSpinning () {
-		Open ("Level1");
+		Host.Open ("Level1");
 		Host.Drag (-45f);
 		Assert.Equal (45f, Angle ("BigHand"));
 		Host.Press ("ResetLevel");
@@ -110,7 +105,7 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void ShareHandsTheLevelsTextAndThumbnailToTheShareIntent () {
-		Open ("Level1");
+		Host.Open ("Level1");
 		Host.Press ("Share");
 		string shared = output.ToString ();
 		Assert.Contains ("[android] startActivity", shared);
@@ -121,7 +116,7 @@ public class GameTests : IDisposable {
 	[Fact]
 	public void LevelSelectShowsCompletedLevelsAndMovesBetweenSets () {
 		Preferences.Instance.SetLevelComplete (3);
-		Open ("LevelSelect1");
+		Host.Open ("LevelSelect1");
 		Assert.Equal ("Level3Button", Host.CompleteLevels ());
 		Assert.Equal ("Level5", After ("LevelSelect1", "OnLevelSelectButtonPressed", "5"));
 		Assert.Equal ("UnlockLevelSet2Screen", After ("LevelSelect1", "OnNextSetButtonPressed"));
@@ -135,7 +130,7 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void UnlockScreenUnlocksItsSetOnlyForAFinishedAdOrAShare () {
-		Open ("UnlockLevelSet2Screen");
+		Host.Open ("UnlockLevelSet2Screen");
 		Host.Press ("OnWatchAdPressed");
 		Assert.Equal ("PleaseWaitMessagePanel", Host.Shown ());
 		Host.Wait (5f);
@@ -153,7 +148,7 @@ public class GameTests : IDisposable {
 		Assert.Equal ("LevelSelect2", Scene);
 		Assert.True (Preferences.Instance.IsSetTwoUnlocked);
 
-		Open ("UnlockLevelSet3Screen");
+		Host.Open ("UnlockLevelSet3Screen");
 		Host.Press ("OnSharePressed");
 		Assert.Equal ("ThankyouPanel", Host.Shown ());
 		Host.Wait (1f);
@@ -166,7 +161,7 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void CongratulationsSharesTheBannerAndContinuesToTitle () {
-		Open ("Congratulations");
+		Host.Open ("Congratulations");
 		Host.Press ("OnSharePressed");
 		Assert.Contains ("StreamingAssets/TickitMasterBanner.png", output.ToString ());
 		Host.Press ("OnContinuePressed");
@@ -184,11 +179,11 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void SoundOffSilencesTheButtonsAndPicksTheSoundOffSnapshot () {
-		Open ("LevelSelect1");
+		Host.Open ("LevelSelect1");
 		Host.Press ("PlayPositiveButtonSFX");
 		Preferences.Instance.Sound = false;
 		Host.Press ("PlayNegativeButtonSFX");
-		Open ("Level1");
+		Host.Open ("Level1");
 		string played = output.ToString ();
 		Assert.Contains ("[sound] positive-button", played);
 		Assert.DoesNotContain ("negative-button", played);
@@ -202,13 +197,13 @@ public class GameTests : IDisposable {
 		// Unsaved, so the restart must bring level 2 back from the file.
 		PlayerPrefs.SetString ("LevelCompletionStatus1", "000000000");
 		Host.Start (prefs);
-		Open ("LevelSelect1");
+		Host.Open ("LevelSelect1");
 		Assert.Equal ("Level2Button", Host.CompleteLevels ());
 	}
 
 	[Fact]
 	public void TheDecorationLineRunsFromTheTickSourceToTheClockAndTheBezierFromP0ToP3 () {
-		Open ("Level1");
+		Host.Open ("Level1");
 		DecorationLine line = One<DecorationLine> ();
 		Assert.Equal (GameObject.FindGameObjectWithTag ("TickSource").transform.position, line.GetComponent<LineRenderer> ().GetPosition (0));
 		Assert.Equal (GameObject.FindGameObjectWithTag ("Clock").transform.position, line.GetComponent<LineRenderer> ().GetPosition (1));
@@ -236,7 +231,7 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void ADragSnapsToTheNearestPointAndTicksOncePerStep () {
-		Open ("Level1");
+		Host.Open ("Level1");
 		Host.Drag (-20f);
 		Assert.Equal (0f, Angle ("Dial"));
 		Assert.Equal (90f, Angle ("BigHand"));
