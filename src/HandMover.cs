@@ -147,15 +147,16 @@ public class HandMover : MonoBehaviour {
 
 	private void StartMovement () {
 
-		// The current angle is read before _currentPosition changes, so the move starts from the
-		// shown rotation.
-		_oldAngle = transform.localEulerAngles.z;
+		// The start is the angle of _currentPosition, read before it changes, so a move that comes
+		// while another is still shown ends on a step too.
+		_oldAngle = -_currentPosition * 45f;
 
 		_newAngle = GetAngle ();
 
 		_movementAlpha = 0f;
 		_movementTimer = 0f;
 
+		StopCoroutine ("MoveHand");
 		StartCoroutine ("MoveHand");
 
 	}

@@ -81,12 +81,12 @@ public class MouseRotation : MonoBehaviour {
         // Vector2.Angle returns 0 to 180. The lower half is mirrored to give 0 to 360.
         float _angle = Vector2.Angle(Vector2.right, pos);
 
-        if (pos.x < transform.localPosition.x) {
-            if (pos.y < transform.localPosition.y) {
+        if (pos.x < 0.0f) {
+            if (pos.y < 0.0f) {
                 _angle = 360.0f - _angle;
             }
         } else {
-            if (pos.y < transform.localPosition.y) {
+            if (pos.y < 0.0f) {
                 _angle = 360.0f - _angle;
             }
         }
@@ -132,8 +132,8 @@ public class MouseRotation : MonoBehaviour {
         // Relative to the angle at press. For example, a press at 90 that snaps to 180 reports 90.
         float _rotationAmount = _snapTargetAngle - _angleOnMouseDown;
 
-        // Rounded up to whole degrees before the mapping is rotated.
-        _tickSource.RotateMappingBy(Mathf.CeilToInt(_rotationAmount));
+        // Rounded to the nearest whole degree before the mapping is rotated, so 44.999 counts as 45.
+        _tickSource.RotateMappingBy(Mathf.RoundToInt(_rotationAmount));
 
         // Setting the alpha below 1 blocks new drags until the snap finishes.
         _snapTimeAlpha = 0.0f;
@@ -161,18 +161,20 @@ public class MouseRotation : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns the first of any equally close points. With no snap points it returns 0.
+    /// Returns the first of any equally close points, in the input's turn. With no snap points it
+    /// returns 0.
     /// </summary>
     private float SnapToList(float input) {
         float _closestValue = 0.0f;
         float _closestValueDistance = float.MaxValue;
 
         foreach (float value in _snapPoints) {
-            // Plain difference with no wrap, so 359 is counted far from a snap point at 0.
-            float _valueDistance = Mathf.Abs(input - value);
+            // Taken in the input's turn, so 359 is 1 from a snap point at 0 and snaps to 360.
+            float _turnValue = value + 360.0f * Mathf.Round((input - value) / 360.0f);
+            float _valueDistance = Mathf.Abs(input - _turnValue);
 
             if(_valueDistance < _closestValueDistance) {
-                _closestValue = value;
+                _closestValue = _turnValue;
                 _closestValueDistance = _valueDistance;
             } 
         }

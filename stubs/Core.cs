@@ -75,7 +75,8 @@ namespace UnityEngine {
 		public static float Abs (float f) => Math.Abs (f);
 		public static int Abs (int value) => Math.Abs (value);
 		public static float Atan2 (float y, float x) => (float)Math.Atan2 (y, x);
-		public static int CeilToInt (float f) => (int)Math.Ceiling (f);
+		public static int RoundToInt (float f) => (int)Math.Round (f);
+		public static float Round (float f) => (float)Math.Round (f);
 	}
 
 	public struct Color {

@@ -86,6 +86,13 @@ public class GameTests : IDisposable {
 		Host.Wait (0.6f);
 		Assert.True (One<Clock> ().IsComplete);
 		Assert.NotEqual (faceAngle, Angle ("ClockFace"));
+
+		// A drag that ticks while the reset's move is still running ends the hand on its step.
+		Host.Open ("Level1");
+		Host.Drag (-45f);
+		Host.Press ("ResetLevel");
+		Host.Drag (-45f);
+		Assert.Equal (45f, Angle ("BigHand"));
 	}
 
 	[Fact]
@@ -242,5 +249,24 @@ public class GameTests : IDisposable {
 		Assert.Equal (45f, Angle ("Dial"));
 		Assert.Equal (135f, Angle ("BigHand"));
 		Assert.Equal (0f, Angle ("SmallHand"));
+
+		// A dial away from the origin turns with the mouse.
+		Host.Open ("Level1");
+		One<MouseRotation> ().transform.position = new Vector3 (0f, 2f);
+		Host.Drag (-45f);
+		Assert.Equal (315f, Angle ("Dial"));
+
+		// Just past 0 with no snap point at 360, the nearest point is 0, and nothing ticks.
+		Host.Open ("Level1");
+		Scenes.Set (One<MouseRotation> (), "_snapPoints", new[] { 0f, 90f, 180f, 270f });
+		Host.Drag (-10f);
+		Assert.Equal (0f, Angle ("Dial"));
+		Assert.Equal (90f, Angle ("BigHand"));
+
+		// A dial a hair short of a step still ticks once for a one-step turn.
+		Host.Open ("Level1");
+		One<MouseRotation> ().transform.localRotation = Quaternion.Euler (0f, 0f, 89.999f);
+		Host.Drag (-45f);
+		Assert.Equal (45f, Angle ("BigHand"));
 	}
 }
