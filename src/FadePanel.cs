@@ -48,8 +48,8 @@ public class FadePanel : MonoBehaviour {
 
 		_timeAlpha = 0f;
 
-		// Each call starts another Fade coroutine without stopping the one running; they share the
-		// same fields.
+		// The running Fade is stopped first, as it shares these fields.
+		StopCoroutine ("Fade");
 		StartCoroutine ("Fade");
 
 

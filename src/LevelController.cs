@@ -156,6 +156,9 @@ public class LevelController : MonoBehaviour {
     private void SetStateSolved() {
         _levelState = GameStates.Solved;
 
+        // A level solved during the load fade stays solved: the load wait would set it Running.
+        StopCoroutine("UpdateLoad");
+
         // LevelNumber must parse as an integer from 1 to 24, the range Preferences maps to a set.
         Preferences.Instance.SetLevelComplete(int.Parse(LevelNumber));
 

@@ -54,6 +54,7 @@ public class ProgressBar : MonoBehaviour {
 
 		_timeAlpha = 0f;
 
+		StopCoroutine ("Fill");
 		StartCoroutine ("Fill");
 	}
 

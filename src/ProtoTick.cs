@@ -70,6 +70,7 @@ public class ProtoTick : MonoBehaviour {
         _movementAlpha = 0.0f;
         _movementTimer = 0.0f;
 
+        StopCoroutine("MoveHand");
         StartCoroutine("MoveHand");
     }
 
