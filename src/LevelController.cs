@@ -33,7 +33,7 @@ public class LevelController : MonoBehaviour {
 
     private AudioSource _audioSource;
 
-    private MixerSnapshotChanger _mixerSnaphsotChanger;
+    private MixerSnapshotChanger _mixerSnapshotChanger;
 
     private List<Clock> _clocks = new List<Clock>();
     private List<TickSource> _tickSources = new List<TickSource>();
@@ -58,7 +58,7 @@ public class LevelController : MonoBehaviour {
     //------//
 
     private void Start() {
-        _mixerSnaphsotChanger = GetComponent<MixerSnapshotChanger>();
+        _mixerSnapshotChanger = GetComponent<MixerSnapshotChanger>();
 
         _audioSource = GetComponent<AudioSource>();
 
@@ -85,9 +85,9 @@ public class LevelController : MonoBehaviour {
 
     private void SetMixer() {
         if (Preferences.Instance.Sound) {
-            _mixerSnaphsotChanger.SetSoundOn();
+            _mixerSnapshotChanger.SetSoundOn();
         } else {
-            _mixerSnaphsotChanger.SetSoundOff();
+            _mixerSnapshotChanger.SetSoundOff();
         }
     }
 
