@@ -78,24 +78,24 @@ public class Preferences : MonoBehaviour {
         // For example, level 11 gives set 2 and in-set level 3, so it reads index 2 of
         // "LevelCompletionStatus2".
         int _set = DetermineSet(levelNumber);
-        int _levelNumberIntSet = GetLevelNumberIntSet(_set, levelNumber);
+        int _levelNumberInSet = GetLevelNumberInSet(_set, levelNumber);
 
         string _setString = GetSetStringFromFile(_set);
         bool[] _setArray = ConvertStringToBoolArray(_setString);
 
         // A level outside 1 to 24 gives set 0, and the in-set number then goes out of range.
-        return _setArray[_levelNumberIntSet - 1];
+        return _setArray[_levelNumberInSet - 1];
     }
 
     public void SetLevelComplete(int levelNumber) {
         int _set = DetermineSet(levelNumber);
-        int _levelNumberIntSet = GetLevelNumberIntSet(_set, levelNumber);
+        int _levelNumberInSet = GetLevelNumberInSet(_set, levelNumber);
 
         string _setString = GetSetStringFromFile(_set);
         bool[] _setArray = ConvertStringToBoolArray(_setString);
 
         // Only sets a level. No code here clears one.
-        _setArray[_levelNumberIntSet - 1] = true;
+        _setArray[_levelNumberInSet - 1] = true;
 
         PutSetStringToFile(_set, ConvertBoolArrayToString(_setArray));
 
@@ -116,7 +116,7 @@ public class Preferences : MonoBehaviour {
 
     //----------------//
 
-    private int GetLevelNumberIntSet(int set, int levelNumber) {
+    private int GetLevelNumberInSet(int set, int levelNumber) {
         return levelNumber - ((set - 1) * LEVELS_IN_SET);
     }
 
