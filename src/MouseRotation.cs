@@ -67,9 +67,9 @@ public class MouseRotation : MonoBehaviour {
     }
 
     private Vector2 GetMouseVector() {
-        Vector2 _mousePosition = (Vector2)GetMousePosition();
+        Vector2 _mousePosition = GetMousePosition();
 
-        return GetNormalisedVectorBetween((Vector2)transform.position, _mousePosition);
+        return GetNormalisedVectorBetween(transform.position, _mousePosition);
     }
 
     private Vector2 GetNormalisedVectorBetween(Vector2 _a, Vector2 _b) {
