@@ -59,9 +59,9 @@ public class DecorationLine : MonoBehaviour {
 		return Mathf.Atan2 (diff.y, diff.x) * Mathf.Rad2Deg;
 	}
 
-	private Sprite GetNodeSprite (NodeType nT) {
+	private Sprite GetNodeSprite (NodeType nodeType) {
 
-		switch (nT) {
+		switch (nodeType) {
 
 		case NodeType.None:
 
